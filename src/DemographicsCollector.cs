@@ -38,7 +38,7 @@ namespace Demographics
 
         private static int GetAssetDG()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IBM\\System Information Gatherer\\Demographics\\assetform");
+            using RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\IBM\\System Information Gatherer\\Demographics\\assetform");
             if (key == null)
             {
                 //No asset DG, so return
@@ -99,7 +99,7 @@ namespace Demographics
         {
             // Registry paths are case-insensitive, so "Software" here and "SOFTWARE" above open
             // the same hive branch.
-            RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\IBM\\System Information Gatherer\\Demographics\\userform");
+            using RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\IBM\\System Information Gatherer\\Demographics\\userform");
             if (key == null)
             {
                 //No user DG, so return;
